@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+/// <summary>
+/// This class is empty and has no behaviour.
+/// </summary>
+public class SplashScreenExample : MonoBehaviour {
+
+
+
+}
