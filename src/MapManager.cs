@@ -66,13 +66,13 @@ public class MapManager : MonoBehaviour {
     {
         if (PlayerPrefs.GetInt("Language") == 0)
         {
-            if(PlayerPrefs.GetInt("Level2Unlocked") == 1)
+            if(PlayerPrefs.GetInt("Lvl2Unlocked") == 1)
                 NextLvlAt.text = "Achievement at 35 sec";
             else
                 NextLvlAt.text = "Next lvl at 30 sec";
         }
         else {
-            if (PlayerPrefs.GetInt("Level2Unlocked") == 1)
+            if (PlayerPrefs.GetInt("Lvl2Unlocked") == 1)
                 NextLvlAt.text = "Logro en 35 seg";
             else
                 NextLvlAt.text = "Siguien nivel en 30 seg";

@@ -69,14 +69,14 @@ public class MapManager_2 : MonoBehaviour {
     {
         if (PlayerPrefs.GetInt("Language") == 0)
         {
-            if (PlayerPrefs.GetInt("Level3Unlocked") == 1)
+            if (PlayerPrefs.GetInt("Lvl3Unlocked") == 1)
                 NextLvlAt.text = "Achievement at 35 sec";
             else
                 NextLvlAt.text = "Next lvl at 25 sec";
         }
         else
         {
-            if (PlayerPrefs.GetInt("Level3Unlocked") == 1)
+            if (PlayerPrefs.GetInt("Lvl3Unlocked") == 1)
                 NextLvlAt.text = "Logro en 35 seg";
             else
                 NextLvlAt.text = "Siguien nivel en 25 seg";

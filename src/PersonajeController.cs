@@ -351,11 +351,11 @@ public class PersonajeController : MonoBehaviour
                         {
                             if (PlayerPrefs.GetInt("Language") == 0)
                             {
-                                NextLvlAt.GetComponent<Text>().text = "Achievement at 40 sec";
+                                NextLvlAt.GetComponent<Text>().text = "Achievement at 35 sec";
                             }
                             else
                             {
-                                NextLvlAt.GetComponent<Text>().text = "Logro en 40 seg";
+                                NextLvlAt.GetComponent<Text>().text = "Logro en 35 seg";
                             }
                             NextLvlAt.SetBool("Aparecer", true);
                         }

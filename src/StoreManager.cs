@@ -22,6 +22,24 @@ public class StoreManager : MonoBehaviour
     {
         SetLanguage();
         GetComponent<AudioSource>().volume = PlayerPrefs.GetFloat("SfxVolume");
+        // The event is static, so the screen stops listening in OnDestroy.
+        EventPurchaser.onStateConsumible += StateConsumible;
+    }
+
+    void OnDestroy()
+    {
+        EventPurchaser.onStateConsumible -= StateConsumible;
+    }
+
+    /// <summary>
+    /// Opens the purchase notice once a donation goes through.
+    /// </summary>
+    void StateConsumible(bool state)
+    {
+        if (state)
+        {
+            CartelCompra.SetBool("Entrar", true);
+        }
     }
 
     void SetLanguage()
