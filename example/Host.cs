@@ -42,7 +42,7 @@ public static class Host
             case "load":
                 if (!Scenes.Names.Contains(arg)) return "no scene " + arg + "\n";
                 SceneManager.LoadScene(arg);
-                Wait(1);
+                Wait(2);
                 return "";
             case "show": return Show();
             case "prefs": return string.Concat(PlayerPrefs.All.Select(p => p.Key + " = " + string.Format(CultureInfo.InvariantCulture, "{0}", p.Value) + "\n"));

@@ -11,6 +11,7 @@ public static class Scenes
 
     public static void Register()
     {
+        Names.Clear();
         Scene("Language", Language);
         Scene("MainMenu", MainMenu);
         Scene("Logros", Logros);
