@@ -38,7 +38,13 @@ static class Game
     public static (string, object)[] Played(int language, params (string, object)[] more) =>
         new (string, object)[] { ("FirstTimePlaying", 1), ("Language", language), ("Lvl1Unlocked", 1), ("MusicVolume", 1f), ("SfxVolume", 1f), ("Tutorial", 1) }.Concat(more).ToArray();
 
-    public static string Run(params string[] commands) => string.Concat(commands.Select(Host.Run));
+    // No script may throw on the way.
+    public static string Run(params string[] commands)
+    {
+        var output = string.Concat(commands.Select(Host.Run));
+        Assert.Empty(Engine.Errors);
+        return output;
+    }
 
     public static string Scene => SceneManager.GetActiveScene().name;
 
