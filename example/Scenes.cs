@@ -166,12 +166,12 @@ public static class Scenes
         Obj("IAP").AddComponent<IAP_Purchase>();
     }
 
-    // A blank box of an obstacle across the lanes from..to (-1 left, 0 middle, 1 right) at height y.
+    // A blank box of an obstacle, half a unit high, across the lanes from..to (-1 left, 0 middle, 1 right) at height y.
     static GameObject Part(Transform parent, string tag, int from, int to, float y)
     {
         var go = Obj("Part", parent, (from + to) * 1.5f, y);
         go.tag = tag;
-        go.AddComponent<BoxCollider2D>().size = new Vector2((to - from + 1) * 3, 1);
+        go.AddComponent<BoxCollider2D>().size = new Vector2((to - from + 1) * 3, 0.5f);
         return go;
     }
 
@@ -192,47 +192,48 @@ public static class Scenes
         return root;
     }
 
+    // Each obstacle keeps one lane free from its bottom to its top, so that one dash and hold passes it.
     static GameObject[] LevelOneObstacles() => new[]
     {
         Prefab("Obstaculo 1", r => Part(r, "Obstaculo", -1, 0, 0)),
         Prefab("Obstaculo 2", r => Part(r, "Obstaculo", 0, 1, 0)),
         Prefab("Obstaculo 3", r => Part(r, "Obstaculo", 0, 0, 0)),
         Prefab("Obstaculo 4", r => { Part(r, "Obstaculo", -1, -1, 0); Part(r, "EndObstacle", 1, 1, 0); }),
-        Prefab("Obstaculo 5", r => { Part(r, "Obstaculo", 0, 0, 0); Part(r, "EndObstacle", 0, 0, 2.5f); }),
+        Prefab("Obstaculo 5", r => { Part(r, "Obstaculo", 0, 0, 0); Part(r, "EndObstacle", 0, 0, 1f); }),
     };
 
     static GameObject[] StretchedObstacles() => new[]
     {
-        Prefab("Obstaculo 1", r => { Stretchable(r, -1, 0); Part(r, "Obstaculo", 0, 0, 2); Part(r, "EndObstacle", -1, -1, 4); }),
-        Prefab("Obstaculo 2", r => { Stretchable(r, 0, 1); Part(r, "EndObstacle", 0, 0, 2); Part(r, "Obstaculo", 1, 1, 4); }),
-        Prefab("Obstaculo 3", r => { Stretchable(r, 0, 0); Part(r, "EndObstacle", -1, 0, 2); Part(r, "Obstaculo", 1, 1, 4); }),
+        Prefab("Obstaculo 1", r => { Stretchable(r, -1, 0); Part(r, "Obstaculo", 0, 0, 1f); Part(r, "EndObstacle", -1, 0, 2f); }),
+        Prefab("Obstaculo 2", r => { Stretchable(r, 0, 1); Part(r, "EndObstacle", 0, 0, 1f); Part(r, "Obstaculo", 0, 1, 2f); }),
+        Prefab("Obstaculo 3", r => { Stretchable(r, 0, 0); Part(r, "EndObstacle", -1, 0, 1f); Part(r, "Obstaculo", 0, 0, 2f); }),
     };
 
     // Levels 3 and 4: three stretched obstacles, three whose root is the EndObstacle, five moving ones.
     static GameObject[] MovingObstacles()
     {
         var list = StretchedObstacles().ToList();
-        foreach (var (name, side) in new[] { ("Obstaculo 1_3", -1), ("Obstaculo 2_3", 1), ("Obstaculo 3_3", -1) })
+        foreach (var (name, side) in new[] { ("Obstaculo 1_3", -1), ("Obstaculo 2_3", 1), ("Obstaculo 3_3", 0) })
             list.Add(Prefab(name, r =>
             {
                 r.gameObject.tag = "EndObstacle";
-                r.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(3, 1);
-                Part(r, "Obstaculo", side, side, 2.5f);
-                Part(r, "Obstaculo", -side, -side, 5);
+                r.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(3, 0.5f);
+                Part(r, "Obstaculo", side, side, 1f);
+                Part(r, "Obstaculo", side, side, 2f);
             }));
-        // The moving part (child 0, with its Animator) is 2 wide and, at the 1/4.6 height that the managers give, 1 high;
-        // the trigger that starts it spans the map 3 below it.
+        // The moving part (child 0, with its Animator) is 2 wide and, at the 1/4.6 height that the managers give, half a
+        // unit high; the trigger that starts it spans the map 3 below it.
         for (int i = 1; i <= 5; i++)
             list.Add(Prefab("Obstaculo Movil " + i, r =>
             {
                 var part = Obj("Moving part", r);
                 part.tag = "Obstaculo";
                 part.AddComponent<Animator>();
-                part.AddComponent<BoxCollider2D>().size = new Vector2(2, 4.6f);
+                part.AddComponent<BoxCollider2D>().size = new Vector2(2, 2.3f);
                 var trigger = Obj("Trigger", r, 0, -13.8f);
                 trigger.tag = "MobileObstacle";
                 var box = trigger.AddComponent<BoxCollider2D>();
-                box.size = new Vector2(9, 4.6f);
+                box.size = new Vector2(9, 2.3f);
                 box.isTrigger = true;
             }));
         return list.ToArray();
@@ -276,17 +277,18 @@ public static class Scenes
         Fill(manager);
 
         var map = Obj("Map", null, 7, 0);
+        var deathScreen = Obj("DeathScreen");
         var body = Obj("Personaje", null, 7, -6.55f);
         body.AddComponent<SpriteRenderer>();
-        body.AddComponent<BoxCollider2D>();
+        body.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
         body.AddComponent<AudioSource>();
         body.AddComponent<Animator>();
         var player = body.AddComponent<PersonajeController>();
         player.Carriles = new[] { 4f, 7f, 10f };
         player.CarrilActual = player.CarrilDefault = 1;
-        player.DashSpeed = 40;
-        player.ReturnSpeed = 40;
-        player.MaxStay = 0.6f;
+        player.DashSpeed = 60;
+        player.ReturnSpeed = 60;
+        player.MaxStay = 1f;
         player.LvlScript = manager;
         player.MapScript = map;
         player.CameraAnim = cameraAnim;
@@ -295,7 +297,6 @@ public static class Scenes
         player.LvlUnlockText = unlocked;
         player.AchievementsUnlocked = achievement;
         player.NextLvlAt = next;
-        var deathScreen = Obj("DeathScreen");
         player.DeathScreen = deathScreen.AddComponent<Animator>();
         var reset = deathScreen.AddComponent<Reset>();
         reset.PjScript = player;

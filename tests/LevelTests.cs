@@ -84,10 +84,9 @@ public class LevelTests
         Assert.Equal(10f, player.position.x);
         Game.Run("release Right", "wait 0.3");
         Assert.Equal(7f, player.position.x);
-        Game.Run("click LeftButton", "wait 0.3");
+        Game.Run("click LeftButton", "wait 0.8");
         Assert.Equal(4f, player.position.x);
-        Game.Run("wait 0.7");
-        Assert.Equal(7f, player.position.x);
+        Assert.True(Game.Until(() => player.position.x == 7f, 0.6f));
 
         // A press in the last 0.15 s before the player is free again is replayed.
         Game.Run("click RightButton", "click SoltarDerecha", "wait 0.25", "click LeftButton", "click SoltarIzquierda");
