@@ -46,11 +46,10 @@ public class IAP_Purchase : MonoBehaviour, IStoreListener
 
     void BuyProductID(string productId)
     {
-        // Without a started store or an available product the donation counts as failed.
-        Product product = StoreController == null ? null : StoreController.products.WithID(productId);
-        if (product != null && product.availableToPurchase)
+        // Until the store has started, a donation counts as failed.
+        if (StoreController != null)
         {
-            StoreController.InitiatePurchase(product);
+            StoreController.InitiatePurchase(StoreController.products.WithID(productId));
         }
         else
         {

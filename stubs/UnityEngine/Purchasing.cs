@@ -31,12 +31,9 @@ namespace UnityEngine.Purchasing
 
     public sealed class Product
     {
-        internal Product(string id, ProductType type) { this.id = id; this.type = type; }
+        internal Product(string id) { this.id = id; }
 
         internal readonly string id;
-        internal readonly ProductType type;
-
-        public bool availableToPurchase => true;
     }
 
     public sealed class ProductCollection
@@ -48,9 +45,6 @@ namespace UnityEngine.Purchasing
 
     public sealed class PurchaseEventArgs
     {
-        internal PurchaseEventArgs(Product product) { purchasedProduct = product; }
-
-        public Product purchasedProduct { get; }
     }
 
     public sealed class StandardPurchasingModule : IPurchasingModule
@@ -66,7 +60,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.all.Add(new Product(id, type));
+            products.all.Add(new Product(id));
             return this;
         }
     }
@@ -98,7 +92,7 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(Product product)
         {
             Asked.Add(product.id);
-            if (AnswerPaid) listener.ProcessPurchase(new PurchaseEventArgs(product));
+            if (AnswerPaid) listener.ProcessPurchase(new PurchaseEventArgs());
             else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
         }
     }
