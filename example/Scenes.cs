@@ -310,58 +310,34 @@ public static class Scenes
         destroyer.LvlManager = manager;
         destroyer.MapScriptObjet = map;
 
-        var nextText = next.GetComponent<Text>();
-        switch (level)
+        // The map's manager: the fields that the four share, then each one's own.
+        MonoBehaviour mapScript = level == 1 ? map.AddComponent<MapManager>() : level == 2 ? map.AddComponent<MapManager_2>()
+            : level == 3 ? map.AddComponent<MapManager_3>() : (MonoBehaviour)map.AddComponent<MapManager_4>();
+        var shared = new (string, object)[]
         {
-            case 1:
-                var first = map.AddComponent<MapManager>();
-                first.NextLvlAt = nextText;
-                first.LvlManager = manager;
-                first.DestroyerScript = destroyer;
-                first.Obstaculos = LevelOneObstacles();
-                first.SpeedUp = speedUp;
-                first.ScreenTransition = manager.ScreenTransition;
-                first.TutorialCartel = Popup("TutorialCartel");
-                first.TutoTxt = first.TutorialCartel.GetComponent<Text>();
-                first.LevelMusic = music;
-                first.InitialSpeed = first.ActualSpeed = 10;
-                first.ObstacleSeparation = 7;
-                Fill(first);
-                break;
-            case 2:
-                var second = map.AddComponent<MapManager_2>();
-                second.NextLvlAt = nextText;
-                second.LvlManager = manager;
-                second.DestroyerScript = destroyer;
-                second.Obstaculos = StretchedObstacles();
-                second.SpeedUp = speedUp;
-                second.InitialSpeed = 10;
-                break;
-            case 3:
-                var third = map.AddComponent<MapManager_3>();
-                third.NextLvlAt = nextText;
-                third.LvlManager = manager;
-                third.DestroyerScript = destroyer;
-                third.Obstaculos = MovingObstacles();
-                third.SpeedUp = speedUp;
-                third.InitialSpeed = 10;
-                break;
-            case 4:
-                var fourth = map.AddComponent<MapManager_4>();
-                fourth.NextLvlAt = nextText;
-                fourth.LvlManager = manager;
-                fourth.DestroyerScript = destroyer;
-                fourth.Obstaculos = MovingObstacles();
-                fourth.SpeedUp = speedUp;
-                fourth.InitialSpeed = 10;
-                fourth.PjScript = player;
-                fourth.Mapa = map.transform;
-                fourth.Inverters = new[] { Inverter("Inverter 1", 12), Inverter("Inverter 2", 16) };
-                fourth.Titles = Add<Animator>("Titles");
-                Texts("Credit", 10, fourth.Titles.transform);
-                Fill(fourth);
-                music.clip = fourth.LvlMusic;
-                break;
+            ("NextLvlAt", next.GetComponent<Text>()), ("LvlManager", manager), ("DestroyerScript", destroyer), ("SpeedUp", speedUp), ("InitialSpeed", 10f),
+            ("Obstaculos", level == 1 ? LevelOneObstacles() : level == 2 ? StretchedObstacles() : MovingObstacles()),
+        };
+        foreach (var (field, value) in shared)
+            mapScript.GetType().GetField(field).SetValue(mapScript, value);
+        if (mapScript is MapManager first)
+        {
+            first.ScreenTransition = manager.ScreenTransition;
+            first.TutorialCartel = Popup("TutorialCartel");
+            first.TutoTxt = first.TutorialCartel.GetComponent<Text>();
+            first.LevelMusic = music;
+            first.ActualSpeed = first.InitialSpeed;
+            first.ObstacleSeparation = 7;
         }
+        if (mapScript is MapManager_4 fourth)
+        {
+            fourth.PjScript = player;
+            fourth.Mapa = map.transform;
+            fourth.LvlMusic = music.clip = new AudioClip("LvlMusic");
+            fourth.Inverters = new[] { Inverter("Inverter 1", 12), Inverter("Inverter 2", 16) };
+            fourth.Titles = Add<Animator>("Titles");
+            Texts("Credit", 10, fourth.Titles.transform);
+        }
+        Fill(mapScript);
     }
 }
