@@ -5,8 +5,6 @@ using Xunit;
 
 public class EndingTests
 {
-    static readonly (string, object)[] AllUnlocked = { ("Lvl2Unlocked", 1), ("Lvl3Unlocked", 1), ("Lvl4Unlocked", 1) };
-
     // Runs frames until the condition holds, with the obstacles' boxes set aside so that the player
     // lives to meet the triggers.
     static bool UntilSetAside(Func<bool> condition, float seconds) => Game.Until(() =>
@@ -21,7 +19,7 @@ public class EndingTests
     [InlineData(4)]
     public void AMovingObstacleStartsToMoveWhenThePlayerMeetsItsTrigger(int level)
     {
-        Game.Start(Game.Played(0, AllUnlocked));
+        Game.Start(Game.Played(0, Game.AllUnlocked));
         Game.Run("load Nivel " + level);
         Animator[] moving() => Engine.Objects.Where(o => o.name == "Moving part").Select(o => o.GetComponent<Animator>()).ToArray();
         Assert.True(UntilSetAside(() => moving().Any(), 30));
@@ -36,7 +34,7 @@ public class EndingTests
     [Fact]
     public void InsideAnInverterTheControlsSwapAndTheDestroyerClearsIt()
     {
-        Game.Start(Game.Played(0, AllUnlocked));
+        Game.Start(Game.Played(0, Game.AllUnlocked));
         Game.Run("load Nivel 4");
         var player = Game.Find<PersonajeController>();
         var map = Game.Find<MapManager_4>();

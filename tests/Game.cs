@@ -39,6 +39,8 @@ static class Game
         new (string, object)[] { ("FirstTimePlaying", 1), ("Language", language), ("Lvl1Unlocked", 1), ("MusicVolume", 1f), ("SfxVolume", 1f), ("Tutorial", 1) }.Concat(more).ToArray();
 
     // No script may throw on the way.
+    public static readonly (string, object)[] AllUnlocked = { ("Lvl2Unlocked", 1), ("Lvl3Unlocked", 1), ("Lvl4Unlocked", 1) };
+
     public static string Run(params string[] commands)
     {
         var output = string.Concat(commands.Select(Host.Run));

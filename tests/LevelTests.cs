@@ -5,8 +5,6 @@ using Xunit;
 
 public class LevelTests
 {
-    static readonly (string, object)[] AllUnlocked = { ("Lvl2Unlocked", 1), ("Lvl3Unlocked", 1), ("Lvl4Unlocked", 1) };
-
     static GameObject[] Obstacles() => Engine.Objects.Where(o => o.name.EndsWith("(Clone)") && o.transform.parent == null).ToArray();
 
     [Theory]
@@ -51,7 +49,7 @@ public class LevelTests
     [InlineData(2, 1f, 0f, 1f)]
     public void ObstaclesComeBackThreeAtATimeAndTheSpeedUpRefillsTheScreenInTheNextColours(int level, float r, float g, float b)
     {
-        Game.Start(Game.Played(0, AllUnlocked));
+        Game.Start(Game.Played(0, Game.AllUnlocked));
         Game.Run("load Nivel " + level);
         var first = Obstacles();
         var destroyer = Game.Find<ObstacleDestroyer>();
@@ -100,7 +98,7 @@ public class LevelTests
     [InlineData(4, "Achievement at 25 sec")]
     public void ACrashShowsTheNewRecordAndTheHintThenTheDeathScreenAndRetryRestartsTheRun(int level, string hint)
     {
-        Game.Start(Game.Played(0, AllUnlocked));
+        Game.Start(Game.Played(0, Game.AllUnlocked));
         Game.Run("load Nivel " + level);
         var manager = Game.Find<LevelManager>();
         Assert.True(Game.Until(() => Game.On("RecordTxt", "Aparecer"), 20));
