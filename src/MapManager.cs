@@ -267,8 +267,8 @@ public class MapManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Restores every difficulty value to level-one settings and rebuilds the six obstacles; the
-    /// order of these resets does not matter because no frame runs in between.
+    /// Restores every difficulty value to level-one settings, then rebuilds the six obstacles with
+    /// them.
     /// </summary>
     public void BeginAgain()
     {
@@ -278,7 +278,6 @@ public class MapManager : MonoBehaviour {
         }
         DefaultY = 9.5f;
         ActualSpeed = InitialSpeed;
-        GenerarObstaculosIniciales();
         DestroyerScript.CantObst = 0;
         ToObst = 6;
         Primeros = true;
@@ -288,6 +287,7 @@ public class MapManager : MonoBehaviour {
         ContInhab = 0;
         LimitRnd1 = 0;
         ObstacleSeparation = 7;
+        GenerarObstaculosIniciales();
         StopCoroutine(DiePls);
         Habilitado = true;
     }
@@ -306,7 +306,7 @@ public class MapManager : MonoBehaviour {
 
     /// <summary>
     /// LvlManager.Segundos keeps the same value for many frames, so each case runs every frame of
-    /// that second. At 45 this starts a new DiePls coroutine on each of those frames.
+    /// that second. At 45 each of those frames stops the last DiePls before it starts a new one.
     /// </summary>
     void AumentarDificultad()
     {
@@ -322,6 +322,7 @@ public class MapManager : MonoBehaviour {
                 ObstacleSeparation = 8;
                 break;
             case 45:
+                StopCoroutine(DiePls);
                 DiePls = WtfMuereDeUnaVez();
                 StartCoroutine(DiePls);
                 break;

@@ -54,9 +54,9 @@ public class MapManager_3 : MonoBehaviour {
         ActualSpeed = InitialSpeed;
         LvlManager.FromColor = DefaultFrom;
         LvlManager.ToColor = DefaultTo;
-        GenerarIniciales();
         ToObst = 6;
         ProbSpecialObst = 6;
+        GenerarIniciales();
     }
 
     //Update: SE EJECUTA CONTINUAMENTE
@@ -329,7 +329,6 @@ public class MapManager_3 : MonoBehaviour {
         }
         DefaultY = 9.5f;
         ActualSpeed = InitialSpeed;
-        GenerarIniciales();
         DestroyerScript.CantObst = 0;
         ToObst = 6;
         Primeros = true;
@@ -338,6 +337,7 @@ public class MapManager_3 : MonoBehaviour {
         Dificultad = 1;
         ContInhab = 0;
         ProbSpecialObst = 6;
+        GenerarIniciales();
         LvlManager.FromColor = DefaultFrom;
         LvlManager.ToColor = DefaultTo;
         Habilitado = true;

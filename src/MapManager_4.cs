@@ -62,13 +62,13 @@ public class MapManager_4 : MonoBehaviour
         ActualSpeed = InitialSpeed;
         LvlManager.FromColor = DefaultFrom;
         LvlManager.ToColor = DefaultTo;
-        GenerarIniciales();
 
         // Se inician todas las variables correspondientes a la dificultad 1
         ToObst = 6;
         ProbSpecialObst = 6;
         InvertProb = 3;
         MaxInvRnd = 0;
+        GenerarIniciales();
 
         // se invoca cada segundo la funcion de intercambiar raton y teclado por controlador
         InvokeRepeating("InvertMap", 0f, 1f);
@@ -647,7 +647,6 @@ public class MapManager_4 : MonoBehaviour
         // DefaultY is reset before GenerarIniciales, for the same reason as in NextLevel.
         DefaultY = 9.5f;
         ActualSpeed = InitialSpeed;
-        GenerarIniciales();
         DestroyerScript.CantObst = 0;
         ToObst = 6;
         Primeros = true;
@@ -660,6 +659,7 @@ public class MapManager_4 : MonoBehaviour
         ProbSpecialObst = 6;
         InvertProb = 3;
         MaxInvRnd = 0;
+        GenerarIniciales();
         LvlManager.FromColor = DefaultFrom;
         LvlManager.ToColor = DefaultTo;
         Habilitado = true;

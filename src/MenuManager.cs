@@ -326,12 +326,12 @@ public class MenuManager : MonoBehaviour
 
     public void LeftButtonPressed()
     {
-        Right = false;
-        // Right is set even when the move is refused, and MoverPersonaje reads it when it starts.
+        // Right is set only when a move starts, since MoverPersonaje reads it until the step ends.
         if (CarrilActual > 0)
         {
             if (!Moving)
             {
+                Right = false;
                 StartCoroutine(MoverPersonaje());
                 ButtonLeft.color = new Color(0.47f, 0.47f, 0.47f);
                 DesactivarCondiciones();
@@ -342,15 +342,13 @@ public class MenuManager : MonoBehaviour
 
     public void RightButtonPressed()
     {
-        Right = true;
         if (CarrilActual < 6)
         {
             if (!Moving)
             {
+                Right = true;
                 StartCoroutine(MoverPersonaje());
-                // Darkens by subtracting 0.53 from ButtonLeft's current color, so the shade
-                // depends on the left button's state.
-                ButtonRight.color = new Color(ButtonLeft.color.r - 0.53f, ButtonLeft.color.g - 0.53f, ButtonLeft.color.b - 0.53f);
+                ButtonRight.color = new Color(0.47f, 0.47f, 0.47f);
                 DesactivarCondiciones();
             }
             Moving = true;

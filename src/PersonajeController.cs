@@ -502,6 +502,7 @@ public class PersonajeController : MonoBehaviour
         // The speed is restored before BeginAgain is called.
         ChangeMapScript(2);
         IsReturning = 0;
+        StayTime = 0;
         ChangeMapScript(3);
         GetComponent<BoxCollider2D>().enabled = true;
         LvlScript.ResetTime();

@@ -1,18 +1,12 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class EndingTests
 {
-    // Runs frames until the condition holds, with the obstacles' boxes set aside so that the player
-    // lives to meet the triggers.
-    static bool UntilSetAside(Func<bool> condition, float seconds) => Game.Until(() =>
-    {
-        foreach (var o in Engine.Objects.Where(o => o.tag == "Obstaculo" || o.tag == "EndObstacle"))
-            o.GetComponent<BoxCollider2D>().enabled = false;
-        return condition();
-    }, seconds);
+    // Makes the player's box a trigger, so that the obstacles pass through him and he lives to meet
+    // the triggers.
+    static void SetAside() => Game.Find<PersonajeController>().GetComponent<BoxCollider2D>().isTrigger = true;
 
     [Theory]
     [InlineData(3)]
@@ -22,10 +16,13 @@ public class EndingTests
         Game.Start(Game.Played(0, Game.AllUnlocked));
         Game.Run("load Nivel " + level);
         Animator[] moving() => Engine.Objects.Where(o => o.name == "Moving part").Select(o => o.GetComponent<Animator>()).ToArray();
-        Assert.True(UntilSetAside(() => moving().Any(), 30));
+        // One piece in six, not every piece, starts as a moving obstacle.
+        Assert.InRange(moving().Length, 0, 5);
+        SetAside();
+        Assert.True(Game.Until(() => moving().Any(), 30));
         Assert.All(moving(), a => Assert.Equal(0, a.GetInteger("Move")));
         var player = Game.Find<PersonajeController>().transform;
-        Assert.True(UntilSetAside(() => moving().Any(a => a.GetInteger("Move") > 0), 30));
+        Assert.True(Game.Until(() => moving().Any(a => a.GetInteger("Move") > 0), 30));
         var started = moving().First(a => a.GetInteger("Move") > 0);
         Assert.InRange(started.GetInteger("Move"), 1, 2);
         Assert.True(started.transform.position.y > player.position.y);
@@ -38,16 +35,17 @@ public class EndingTests
         Game.Run("load Nivel 4");
         var player = Game.Find<PersonajeController>();
         var map = Game.Find<MapManager_4>();
-        Assert.True(UntilSetAside(() => player.Inverted, 60));
+        SetAside();
+        Assert.True(Game.Until(() => player.Inverted, 60));
         Assert.Contains("controls inverted", Game.Run("show"));
         Game.Run("press Right", "wait 0.25");
         Assert.Equal(0, player.CarrilActual);
 
         var inverter = Engine.Objects.Single(o => o.tag == "EndInvert");
-        Assert.True(UntilSetAside(() => inverter == null, 10));
+        Assert.True(Game.Until(() => inverter == null, 10));
         Assert.False(map.InverterExist);
         Assert.False(player.Inverted);
-        Assert.True(UntilSetAside(() => map.InverterExist, 10));
+        Assert.True(Game.Until(() => map.InverterExist, 10));
     }
 
     [Theory]

@@ -117,16 +117,41 @@ public class LevelTests
     }
 
     [Fact]
-    public void ACrashPastTheGoalAndTheAchievementShowsTheirPopups()
+    public void ACrashPastTheGoalAndTheAchievementShowsTheirPopupsAndRetryStartsFromTheFirstDifficulty()
     {
         Game.Start(Game.Played(0));
         Game.Run("load Nivel 1");
-        Game.Survive(36);
+        var map = Game.Find<MapManager>();
+        Game.Survive(44.5f);
+        float speed = map.ActualSpeed;
+        // From second 45 the speed rises by 0.01 a second.
+        Game.Survive(2);
+        Assert.InRange(map.ActualSpeed - speed, 0.005f, 0.03f);
         Assert.True(Game.Until(() => Game.On("LvlUnlockText", "Aparecer"), 20));
         Assert.True(Game.Until(() => Game.On("AchievementsUnlocked", "Aparecer"), 3));
         Assert.True(Game.Until(() => Game.On("DeathScreen", "Death"), 3));
         Assert.Equal(1, PlayerPrefs.GetInt("Lvl2Unlocked"));
         Assert.Equal(1, PlayerPrefs.GetInt("Achievement1"));
+
+        Game.Run("click Resetear");
+        var heights = Obstacles().Select(o => o.transform.position.y).OrderBy(y => y).ToArray();
+        Assert.All(Enumerable.Range(1, 5), i => Assert.Equal(7f, heights[i] - heights[i - 1], 3));
+    }
+
+    [Fact]
+    public void AHoldCutShortByACrashIsHeldForItsWholeTimeAfterRetry()
+    {
+        Game.Start(Game.Played(0));
+        Game.Run("load Nivel 1", "press Right", "wait 0.7");
+        var player = Game.Find<PersonajeController>().transform;
+        Assert.Equal(10f, player.position.x);
+        // An obstacle over the right lane is brought down onto him while he holds it.
+        var part = Engine.Objects.First(o => o.tag == "Obstaculo" && Engine.Box(o.GetComponent<BoxCollider2D>()) is var b && b.x0 < 10 && b.x1 > 10).transform;
+        part.position = new Vector2(part.position.x, player.position.y);
+        Assert.True(Game.Until(() => Game.On("DeathScreen", "Death"), 5));
+
+        Game.Run("release Right", "click Resetear", "press Right", "wait 0.9");
+        Assert.Equal(10f, player.position.x);
     }
 
     [Fact]

@@ -34,6 +34,9 @@ public class MenuTests
         Assert.DoesNotContain("Padlock level 4", screen);
         Assert.Equal(1, PlayerPrefs.GetInt("Lvl4Unlocked"));
 
+        // A press the other way during a step is refused, and the step goes on the way it started.
+        Game.Run("press Right", "release Right", "click LeftButtonPressed", "wait 0.3");
+        Assert.Contains("character: lane 1 at x 3", Game.Run("show"));
         for (int i = 0; i < 8; i++)
             Game.Run("press Right", "release Right", "wait 0.3");
         Assert.Contains("character: lane 6 at x 18", Game.Run("show"));
