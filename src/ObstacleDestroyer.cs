@@ -35,11 +35,11 @@ public class ObstacleDestroyer : MonoBehaviour
             CantObst++;
             if(CantObst == ObjectsLeft)
             {
-                CallFuction();
+                RegenerarObstaculos();
             }
             else if (CantObst == ObjectsLeft*2)
             {
-                CallFuction();
+                RegenerarObstaculos();
                 CantObst = 0;
             }
             
@@ -57,7 +57,7 @@ public class ObstacleDestroyer : MonoBehaviour
         }
     }
 
-    void CallFuction()
+    void RegenerarObstaculos()
     {
         // MapScriptObjet needs the map component matching ActualLevel; levels outside 1 to 4 do
         // nothing.
