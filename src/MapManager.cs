@@ -39,7 +39,7 @@ public class MapManager : MonoBehaviour {
     public AudioClip OkSound, OpenTuto;
 
     //Corutinas
-    IEnumerator Transicion, DiePls;
+    IEnumerator Transicion, Aceleracion;
 
     //Variables
     public float LerpSpeed, InitialSpeed, ActualSpeed, LevelDuration, BestScore;
@@ -138,9 +138,9 @@ public class MapManager : MonoBehaviour {
         LvlManager.FromColor = DefaultFrom;
         LvlManager.ToColor = DefaultTo;
         LvlManager.LerpSpeed = 1;
-        // DiePls is given a coroutine here so StopCoroutine in BeginAgain has a non-null reference
-        // even if second 45 was never reached.
-        DiePls = WtfMuereDeUnaVez();
+        // Aceleracion is given a coroutine here so StopCoroutine in BeginAgain has a non-null
+        // reference even if second 45 was never reached.
+        Aceleracion = AumentarVelocidad();
         Transicion = null;
     }
 
@@ -288,7 +288,7 @@ public class MapManager : MonoBehaviour {
         LimitRnd1 = 0;
         ObstacleSeparation = 7;
         GenerarObstaculosIniciales();
-        StopCoroutine(DiePls);
+        StopCoroutine(Aceleracion);
         Habilitado = true;
     }
 
@@ -306,7 +306,8 @@ public class MapManager : MonoBehaviour {
 
     /// <summary>
     /// LvlManager.Segundos keeps the same value for many frames, so each case runs every frame of
-    /// that second. At 45 each of those frames stops the last DiePls before it starts a new one.
+    /// that second. At 45 each of those frames stops the last Aceleracion before it starts a new
+    /// one.
     /// </summary>
     void AumentarDificultad()
     {
@@ -322,9 +323,9 @@ public class MapManager : MonoBehaviour {
                 ObstacleSeparation = 8;
                 break;
             case 45:
-                StopCoroutine(DiePls);
-                DiePls = WtfMuereDeUnaVez();
-                StartCoroutine(DiePls);
+                StopCoroutine(Aceleracion);
+                Aceleracion = AumentarVelocidad();
+                StartCoroutine(Aceleracion);
                 break;
         }
     }
@@ -333,7 +334,7 @@ public class MapManager : MonoBehaviour {
     /// Raises the speed by 0.01 per second every frame. The loop stops only once ActualSpeed is 10
     /// or less.
     /// </summary>
-    IEnumerator WtfMuereDeUnaVez()
+    IEnumerator AumentarVelocidad()
     {
         do {
             ActualSpeed += .01f * Time.deltaTime;
