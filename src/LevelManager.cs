@@ -118,12 +118,12 @@ public class LevelManager : MonoBehaviour
     {
         PauseMenu.SetBool("MenuOn", false);
         // The resume step must wait in real time because timeScale is still 0 at this point.
-        StartCoroutine(t());
+        StartCoroutine(Reanudar());
         GetComponent<AudioSource>().clip = ButtonSound;
         GetComponent<AudioSource>().Play();
     }
 
-    IEnumerator t()
+    IEnumerator Reanudar()
     {
         yield return new WaitForSecondsRealtime(0.2f);
         Habilitado = true;
