@@ -52,7 +52,7 @@ public class PersonajeController : MonoBehaviour
 
     private bool CanMove = true;
     private bool RightPressed;
-    private bool RightButttonPressed;
+    private bool RightButtonPressed;
     private bool LeftButtonPressed;
     private bool LevelUnlocked;
     private bool NewAchievement;
@@ -97,7 +97,7 @@ public class PersonajeController : MonoBehaviour
             IniciarRightDash();
             TimePressed = Time.time;
             RightPressed = true;
-            RightButttonPressed = true;
+            RightButtonPressed = true;
         }
         else
         {
@@ -122,19 +122,19 @@ public class PersonajeController : MonoBehaviour
             IniciarRightDash();
             TimePressed = Time.time;
             RightPressed = true;
-            RightButttonPressed = true;
+            RightButtonPressed = true;
         }
     }
 
     public void SoltarIzquierda()
     {
         LeftButtonPressed = false;
-        RightButttonPressed = false;
+        RightButtonPressed = false;
     }
 
     public void SoltarDerecha()
     {
-        RightButttonPressed = false;
+        RightButtonPressed = false;
         LeftButtonPressed = false;
     }
 
@@ -219,7 +219,7 @@ public class PersonajeController : MonoBehaviour
         {
             if (Direction == 1)
             {
-                while (RightButttonPressed == true && StayTime < MaxStay)
+                while (RightButtonPressed == true && StayTime < MaxStay)
                 {
                     StayTime += Time.deltaTime;
                     yield return null;
@@ -328,7 +328,7 @@ public class PersonajeController : MonoBehaviour
             RecordTxt.SetBool("Aparecer", true);
             // A next level that was already unlocked earlier never counts as a fresh unlock, so
             // only the first unlock is announced.
-            if (PlayerPrefs.GetInt("Lvl" + (LvlScript.ActualLevel + 1).ToString() + "Unlocked") == 0)
+            if (PlayerPrefs.GetInt("Lvl" + (LvlScript.ActualLevel + 1) + "Unlocked") == 0)
             {
                 LevelUnlocked = LvlScript.IsLevelUnlocked();
                 if (LevelUnlocked == false && LvlScript.ActualLevel < 3)
@@ -421,15 +421,15 @@ public class PersonajeController : MonoBehaviour
     }
 
     /// <summary>
-    /// n1 selects the action on the current level's map manager: 1 stops the scroll, 2 restores
-    /// InitialSpeed, and 3 calls BeginAgain. Any other level or n1 does nothing.
+    /// Accion selects the action on the current level's map manager: 1 stops the scroll, 2 restores
+    /// InitialSpeed, and 3 calls BeginAgain. Any other level or value does nothing.
     /// </summary>
-    private void ChangeMapScript(int n1)
+    private void ChangeMapScript(int Accion)
     {
         switch(LvlScript.ActualLevel)
         {
             case 1:
-                switch(n1)
+                switch(Accion)
                 {
                     case 1:
                         MapScript.GetComponent<MapManager>().ActualSpeed = 0;
@@ -443,7 +443,7 @@ public class PersonajeController : MonoBehaviour
                 }
                 break;
             case 2:
-                switch (n1)
+                switch (Accion)
                 {
                     case 1:
                         MapScript.GetComponent<MapManager_2>().ActualSpeed = 0;
@@ -457,7 +457,7 @@ public class PersonajeController : MonoBehaviour
                 }
                 break;
             case 3:
-                switch (n1)
+                switch (Accion)
                 {
                     case 1:
                         MapScript.GetComponent<MapManager_3>().ActualSpeed = 0;
@@ -471,7 +471,7 @@ public class PersonajeController : MonoBehaviour
                 }
                 break;
             case 4:
-                switch (n1)
+                switch (Accion)
                 {
                     case 1:
                         MapScript.GetComponent<MapManager_4>().ActualSpeed = 0;
