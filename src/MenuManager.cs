@@ -208,7 +208,7 @@ public class MenuManager : MonoBehaviour
             CameraChild = true;
         }
 
-        HUDActive();
+        PersonajeBlanco();
         yield return new WaitForSeconds(0.1f);
         Personaje.GetChild(0).GetComponent<ParticleSystem>().Play();
         Personaje.GetComponent<AudioSource>().Play();
@@ -235,7 +235,7 @@ public class MenuManager : MonoBehaviour
             CarrilActual--;
         }
 
-        HUDDesactive();
+        PersonajeNormalColor();
         Moving = false;
 
         Camera.main.GetComponent<Animator>().SetBool("Right", false);
@@ -312,13 +312,13 @@ public class MenuManager : MonoBehaviour
         }
     }
 
-    void HUDActive()
+    void PersonajeBlanco()
     {
         myRenderer.material.shader = shaderGUItext;
         myRenderer.color = Color.white;
     }
 
-    void HUDDesactive()
+    void PersonajeNormalColor()
     {
         myRenderer.material.shader = shaderSpritesDefault;
         myRenderer.color = Color.white;
