@@ -670,14 +670,13 @@ public class MapManager_4 : MonoBehaviour
     {
         if (Habilitado)
         {
-            float Segundos = LvlManager.Segundos;
-            if (5 == Segundos)
+            if (LvlManager.Segundos == 5)
             {
                 Habilitado = false;
             }
             else
             {
-                if(12 == Segundos)
+                if(LvlManager.Segundos == 12)
                 {
                     Habilitado = false;
                 }                
